@@ -46,7 +46,7 @@ public class CanvasController : MonoBehaviour
 
         if (gameObject.name == "LocalPlayer")
         {
-            hpText.text = "" + health;
+            hpText.text = "" + health.CurrentHealth;
         }
     }
 
