@@ -43,6 +43,8 @@ public partial class EnemyAI : NetworkBehaviour
     private float networkSyncPerSecond = 10;
     private float localInterpolateCounter;
     private bool interpolationEnabled;
+    private Vector3 interpolateStartPos, interpolateEndPos;
+    private Quaternion interpolateStartRot, interpolateEndRot;
 
     protected virtual void Start()
     {
@@ -99,6 +101,8 @@ public partial class EnemyAI : NetworkBehaviour
         }
 
         currentTargetPlayer = targetPlayer;
+        currentTargetDistance = minDist;
+        if (currentTargetDistance < spottingRange) playerSpotted = true;
     }
 
     //NetworkBehaviour - server tells us

@@ -25,6 +25,11 @@ public partial class GameInfo : MonoBehaviour {
         playerAmountInfo.text = playerAmount + "/" + maxPlayers;
     }
 
+    //Joins the match of this entry, the network manager starts the client
+    public void Connect(){
+        netManager.matchMaker.JoinMatch(netManager.matches[index].networkId, "", "", "", 0, 0, netManager.OnMatchJoined);
+    }
+
 
 
 } 

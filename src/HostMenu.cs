@@ -14,4 +14,9 @@ public partial class HostMenu : MonoBehaviour {
         netManager.StartMatchMaker();
         start.onClick.AddListener(CreateMatch);
     }
+
+    //Creates the match for 1-4 players, the network manager starts the host
+    public void CreateMatch(){
+        netManager.matchMaker.CreateMatch(matchName.text, (uint)pelaajaMaara.value + 1, true, "", "", "", 0, 0, netManager.OnMatchCreate);
+    }
 } 

@@ -36,6 +36,8 @@ public partial class PlayerController : NetworkBehaviour
     private TextMesh textMesh;
     [SerializeField]
     private float cameraSmoothingSpeed;
+    [SerializeField]
+    private Vector3 cameraOffSet;
 
     [SerializeField]
     private NavMeshAgent agent;

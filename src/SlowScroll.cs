@@ -6,6 +6,11 @@ public partial class SlowScroll : MonoBehaviour
 {
 
     public float resetTime;
+    //How far the background moves each frame
+    [SerializeField]
+    private Vector3 ScrollDir;
+    //Where the background starts and is reset to
+    private Vector3 StartPos;
 
     void Start()
     {
