@@ -71,7 +71,7 @@ public class Runner
         }
     }
 
-    private static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+    private static T Find<T>(string name) => (GameObject.Find(name) ?? throw new ArgumentException("no active object " + name)).GetComponent<T>();
 
     private void Hold(KeyCode key, int frames)
     {
@@ -118,7 +118,7 @@ public static class Program
             }
             catch (Exception e)
             {
-                Console.WriteLine("cannot do '" + line + "': " + e);
+                Console.WriteLine("cannot do '" + line + "': " + e.Message);
             }
         }
     }

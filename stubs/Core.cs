@@ -100,7 +100,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf { get; internal set; } = true;
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public GameObject(string name = "GameObject")
@@ -168,13 +167,10 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public new string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public new string name => gameObject.name;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         internal bool Running => !destroyed && gameObject.activeInHierarchy && (!(this is Behaviour b) || b.enabled);
@@ -249,7 +245,6 @@ namespace UnityEngine
             set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles => rotation.eulerAngles;
         public Transform root => parent == null ? this : parent.root;
 
         public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);

@@ -138,7 +138,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 offset = (position - transform.position) / UnitsPerPixel;
-            return new Vector3(offset.x + Width / 2, offset.z + Height / 2, -offset.y * UnitsPerPixel);
+            return new Vector3(offset.x + Width / 2, offset.z + Height / 2, 0);
         }
     }
 

@@ -77,8 +77,6 @@ namespace UnityEngine.Networking
         public NetworkMatch matchMaker;
         [NonSerialized]
         public List<MatchInfoSnapshot> matches;
-        [NonSerialized]
-        public MatchInfo matchInfo;
 
         private void Awake()
         {
@@ -109,7 +107,6 @@ namespace UnityEngine.Networking
         public void StartHost(MatchInfo info)
         {
             NetworkServer.active = true;
-            matchInfo = info;
             ServerChangeScene(onlineScene);
         }
 
@@ -117,14 +114,12 @@ namespace UnityEngine.Networking
         public void StartClient(MatchInfo info)
         {
             NetworkServer.active = false;
-            matchInfo = info;
             ServerChangeScene(onlineScene);
         }
 
         public void StopHost()
         {
             NetworkServer.active = false;
-            matchInfo = null;
             SceneManager.LoadScene(offlineScene);
         }
 

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -175,7 +174,7 @@ public class GameTests
 
         Get<GrenadeLauncher>("LocalPlayer").ThrowGrenade(Vector3.zero, AgentPosition, Vector3.zero);
         Do("wait 80");
-        Assert.Equal(60, Get<Health>("LocalPlayer").CurrentHealth);
+        Assert.Contains("HP: 60", Screen());
 
         Do("mouse 1 5 5", "mouse 1 5 5", "mouse 1 5 5", "mouse 1 5 5", "mouse 1 5 5");
         Assert.Contains("Grenades: 0", Screen());
