@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 //   key KEY [FRAMES]     holds the key (Space, Alpha1 to Alpha4) for some frames, then lets go for one
 //   mouse BUTTON X Z [FRAMES]  points at the ground point (X, Z) and holds the mouse button (0 left, 1 right, 2 only points)
 //   wait FRAMES          lets the frames pass
-//   print                prints the active texts and where each visible object stands
+//   print                prints the active texts, where each visible object stands, and the lights' and images' colours
 public class Runner
 {
     private readonly TextWriter output;
@@ -98,6 +98,8 @@ public class Runner
             string text = t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text ?? t.GetComponent<TextMesh>()?.text;
             if (text != null) output.WriteLine(Path(t) + ": " + text);
             if (t.GetComponent<MeshRenderer>() != null) output.WriteLine(Path(t) + " at " + t.position);
+            if (t.GetComponent<Light>() != null) output.WriteLine(Path(t) + " light " + t.GetComponent<Light>().color + " x" + t.GetComponent<Light>().intensity);
+            if (t.GetComponent<Image>() != null) output.WriteLine(Path(t) + " image " + t.GetComponent<Image>().color);
         }
     }
 
