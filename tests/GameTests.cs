@@ -40,14 +40,7 @@ public class GameTests
 
     private static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
-    private static T Field<T>(object target, string name)
-    {
-        for (System.Type type = target.GetType(); ; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) return (T)field.GetValue(target);
-        }
-    }
+    private static T Field<T>(object target, string name) => (T)Scenes.Field(target, name).GetValue(target);
 
     private static Vector3 AgentPosition => GameObject.FindGameObjectWithTag("PlayerAgent").transform.position;
 
