@@ -98,8 +98,8 @@ public class Runner
             string text = t.GetComponent<Text>()?.text ?? t.GetComponent<InputField>()?.text ?? t.GetComponent<TextMesh>()?.text;
             if (text != null) output.WriteLine(Path(t) + ": " + text);
             if (t.GetComponent<MeshRenderer>() != null) output.WriteLine(Path(t) + " at " + t.position);
-            if (t.GetComponent<Light>() != null) output.WriteLine(Path(t) + " light " + t.GetComponent<Light>().color + " x" + t.GetComponent<Light>().intensity);
-            if (t.GetComponent<Image>() != null) output.WriteLine(Path(t) + " image " + t.GetComponent<Image>().color);
+            if (t.GetComponent<Light>() is Light light) output.WriteLine(Path(t) + " light " + light.color + " x" + light.intensity);
+            if (t.GetComponent<Image>() is Image image) output.WriteLine(Path(t) + " image " + image.color);
         }
     }
 
