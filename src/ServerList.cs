@@ -24,6 +24,7 @@ public class ServerList : NetworkBehaviour {
     
     public void OnMatchList(bool success, string extendedInfo, List<MatchInfoSnapshot> matchlist){
         Debug.Log("Refreshing list");
+        if (!success) return;
         netManager.matches =  matchlist;
         float y = 0;
         int i = 0;
