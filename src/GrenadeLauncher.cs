@@ -10,6 +10,8 @@ public class GrenadeLauncher : NetworkBehaviour
     public void CmdThrowGrenade(Vector3 direction, Vector3 position, Vector3 velocityModifier)
     {
         ThrowGrenade(direction, position, velocityModifier);
+        //The server counts the player's grenades, the clients get the count synced
+        GetComponent<PlayerController>().UpdateGrenadeCount(-1);
     }
 
     //Server throws a grenade from the position towards the direction

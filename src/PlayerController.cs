@@ -179,7 +179,6 @@ public partial class PlayerController : NetworkBehaviour
                 Vector3 spawnLocation = agent.transform.position + new Vector3(0, 1, 0) + (direction * 1.2f);
                 Vector3 velocityModifier = agent.velocity / 2;
                 grenadeLauncher.CmdThrowGrenade(direction, spawnLocation, velocityModifier);
-                UpdateGrenadeCount(-1);
             }
 
             if (Input.GetMouseButton(0))
@@ -197,7 +196,7 @@ public partial class PlayerController : NetworkBehaviour
         }
     }
 
-    private void UpdateGrenadeCount(int count)
+    public void UpdateGrenadeCount(int count)
     {
         grenadesInInventory += count;
     }
