@@ -22,6 +22,7 @@ public class CanvasController : MonoBehaviour
     public Health health;
     public Text hpText;
     public Text scoreText;
+    [SerializeField]
     private Slider hpSlider;
 
     private bool gameOver;
