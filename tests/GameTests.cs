@@ -72,6 +72,7 @@ public class GameTests
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
         Assert.True(Get<NetworkIdentity>("LocalPlayer").isLocalPlayer);
         Assert.True(Get<NetworkManagerExtended>("NetworkManager").localPlayer);
+        Assert.NotNull(Get<CanvasController>("LocalPlayer").GetHpSlider());
     }
 
     [Fact]
@@ -84,6 +85,10 @@ public class GameTests
         NetworkManager.singleton.matchMaker.CreateMatch("Other", 4, true, "", "", "", 0, 0, (success, info, match) => { });
         Do("click Refresh", "wait 1");
         Assert.Contains("GameInfo(Clone)/MatchName: Other", Screen());
+        Assert.Equal(2, Object.FindObjectsOfType<GameInfo>().Length);
+        //A failed request keeps the list
+        Get<ServerList>("ServerList").OnMatchList(false, "", null);
+        Do("wait 1");
         Assert.Equal(2, Object.FindObjectsOfType<GameInfo>().Length);
     }
 
