@@ -37,7 +37,7 @@ public class SQLite : MonoBehaviour
             }
         }
     }
-    public void ÓverwriteSchema()
+    public void OverwriteSchema()
     {
         using (var connection = new SqliteConnection(dbPath))
         {

@@ -32,7 +32,7 @@ public class ShowSqlQueries : MonoBehaviour
     }
 
     public void DeleteData(){
-        sql.ÓverwriteSchema();
+        sql.OverwriteSchema();
     }
 
 }
