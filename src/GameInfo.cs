@@ -16,11 +16,11 @@ public partial class GameInfo : MonoBehaviour {
         join.onClick.AddListener(Connect);
         
     }
-    public void SetInfo(string matchName, int playerAmount, int maxPlayers, int MisIndex){
+    public void SetInfo(string matchName, int playerAmount, int maxPlayers, int matchIndex){
         this.matchName = matchName;
         this.playerAmount = playerAmount;
         this.maxPlayers = maxPlayers;
-        index = MisIndex;
+        index = matchIndex;
         matchNameText.text = matchName;
         playerAmountInfo.text = playerAmount + "/" + maxPlayers;
     }
