@@ -13,8 +13,7 @@ public class Explosion : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        float t = 0.1f;
-        Invoke("ExplosionEnd", t);
+        Invoke("ExplosionEnd", 0.1f);
     }
 
     private void ExplosionEnd()

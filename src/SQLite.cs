@@ -33,7 +33,7 @@ public class SQLite : MonoBehaviour
                     + "  'gameDuration' FLOAT NOT NULL, "
                     + "  'date' TEXT NOT NULL);"
                     ;
-                var reader = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
             }
         }
     }
@@ -70,7 +70,7 @@ public class SQLite : MonoBehaviour
                 command.Parameters.Add(new SqliteParameter { ParameterName = "PlayerDeaths", Value = playerDeathsDuringGame });
                 command.Parameters.Add(new SqliteParameter { ParameterName = "EnemiesKilled", Value = enemiesKilled });
                 command.Parameters.Add(new SqliteParameter { ParameterName = "GameDuration", Value = gameDurationInSeconds });
-                var reader = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
             }
         }
     }

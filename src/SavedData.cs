@@ -68,8 +68,7 @@ public class SavedData : NetworkBehaviour
     public void GameOverDBSave(bool finishedGame)
     {
         string nameList = string.Join(",", playerNameList.ToArray());
-        int value = playerNameList.Count;
-        RpcGameOverDBSave(finishedGame, value, nameList);
+        RpcGameOverDBSave(finishedGame, playerNameList.Count, nameList);
     }
 
     [ClientRpc]
