@@ -211,9 +211,6 @@ public partial class PlayerController : NetworkBehaviour
         List<GameObject> respawnPoints = new List<GameObject>(GameObject.FindGameObjectsWithTag("PlayerSpawnFlag"));
         respawnPoints.Add(GameObject.FindGameObjectWithTag("PlayerSpawnStart"));
 
-        GameObject[] spawnLocations = GameObject.FindGameObjectsWithTag("PlayerSpawnFlag");
-        Vector3 closestSpawn;
-
         float distance = Mathf.Infinity;
         GameObject closestObject = respawnPoints[0];
         Vector3 characterPos = agent.transform.position;
@@ -230,8 +227,7 @@ public partial class PlayerController : NetworkBehaviour
             }
         }
 
-        closestSpawn = closestObject.transform.position;
-        agent.Warp(closestSpawn);
+        agent.Warp(closestObject.transform.position);
         if(isServer)
         {
             gameController.UpdatePlayersAliveCount(1);

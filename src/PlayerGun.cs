@@ -58,7 +58,6 @@ public class PlayerGun : Gun {
     {
             Vector3 startPos = bulletSpawnLocation.transform.position;
             Quaternion bulletRotation = bulletSpawnLocation.transform.rotation;
-            Vector3 bulletDirection = gameObject.GetComponent<PlayerController>().AimTarget - bulletSpawnLocation.transform.position;
             
             CmdFire(startPos, bulletRotation);
     }
