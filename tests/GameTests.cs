@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The jobs of ../shared/JOBS.md through the start program's scenes, each test in its own data folder
+// The game's features through the start program's scenes, each test in its own data folder
 public class GameTests
 {
     private readonly StringWriter screen = new StringWriter();
